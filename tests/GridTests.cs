@@ -19,13 +19,15 @@ namespace GridViewControl.Tests
     {
         public static readonly string Root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
         public readonly HttpClient Client;
+        public readonly string List;
         private readonly Process serve;
 
         public ServeFixture()
         {
             string lists = Directory.CreateTempSubdirectory().FullName;
+            List = Path.Combine(lists, "EmployeeList.xml");
             // Out of Title order; E4 lacks EmployeeDesignation.
-            File.WriteAllText(Path.Combine(lists, "EmployeeList.xml"), "<EmployeeList>" + string.Concat(
+            File.WriteAllText(List, "<EmployeeList>" + string.Concat(
                 new[] { "E3 Zoe", "E7 Ida", "E1 Mona", "E6 Bo", "E2 Kai", "E5 Lee", "E4 Ann" }.Select(item =>
                 {
                     string[] parts = item.Split(' ');
@@ -67,10 +69,12 @@ namespace GridViewControl.Tests
         private const string MyPage = "GridViewControl/MyPage.aspx";
         private const string Grid = "GridViewUserControl1$gvMail";
         private readonly HttpClient client;
+        private readonly string list;
 
         public GridTests(ServeFixture fixture)
         {
             client = fixture.Client;
+            list = fixture.List;
         }
 
         private string Get(string path)
@@ -111,6 +115,24 @@ namespace GridViewControl.Tests
             string page = Get(MyPage);
             Assert.Equal("E1,E2,E3,E4,E5", Ids(page));
             Assert.Contains("<td>E4</td><td>Ann</td><td>&nbsp;</td><td><span", page);
+        }
+
+        [Fact]
+        public void ListIsNotShownToUserWithoutReadRights()
+        {
+            string text = File.ReadAllText(list);
+            File.WriteAllText(list, text.Replace("<EmployeeList>", "<EmployeeList Readers=\"alice\">"));
+            try
+            {
+                HttpResponseMessage response = client.GetAsync(MyPage).Result;
+                Assert.False(response.IsSuccessStatusCode);
+                Assert.Equal("", Ids(response.Content.ReadAsStringAsync().Result));
+                Assert.Equal("", Ids(Get("default.aspx")));
+            }
+            finally
+            {
+                File.WriteAllText(list, text);
+            }
         }
 
         [Fact]

@@ -1,23 +1,17 @@
 // Stand-in for SharePoint's object model (the Microsoft.SharePoint assembly of the SharePoint host),
 // which can't be had here. It holds only what GridViewUserControl.GetData calls. A list is read from
 // the XML file "<list title>.xml" in the folder that the environment variable SHAREPOINT_LISTS names:
-// one element per item, one attribute per field.
+// one element per item, one attribute per field, and a Readers attribute on the root for a list that
+// only some users may read.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml.Linq;
 
 namespace Microsoft.SharePoint
 {
-    public static class SPSecurity
-    {
-        public static void RunWithElevatedPrivileges(Action secureCode)
-        {
-            secureCode();
-        }
-    }
-
     public class SPSite : IDisposable
     {
         public SPSite(string url)
@@ -65,7 +59,12 @@ namespace Microsoft.SharePoint
 
         public SPListItemCollection GetItems(SPQuery query)
         {
-            return new SPListItemCollection(XDocument.Load(file).Root.Elements().ToList());
+            XDocument list = XDocument.Load(file);
+            // A list with a Readers attribute (user names split by commas) can be read only by them.
+            XAttribute readers = list.Root.Attribute("Readers");
+            if (readers != null && !readers.Value.Split(',').Contains(Thread.CurrentPrincipal.Identity.Name))
+                throw new UnauthorizedAccessException("Access denied.");
+            return new SPListItemCollection(list.Root.Elements().ToList());
         }
     }
 

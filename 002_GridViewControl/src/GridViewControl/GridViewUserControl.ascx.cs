@@ -92,9 +92,7 @@ namespace GridViewControl
 
         protected void GetData()
         {
-            // Runs under the application pool identity, so the list is read even when the current
-            // user lacks access to it.
-            SPSecurity.RunWithElevatedPrivileges(delegate()
+            // Runs as the current user, so the list is read only when that user has access to it.
             {
                 using (SPSite site = new SPSite("http://sharepoint.example:5555"))
                 {
@@ -146,7 +144,7 @@ namespace GridViewControl
                             }
                     }
                 }
-            });
+            }
         }
 
         protected void btnSelectIds_Click(object sender, EventArgs e)
