@@ -26,7 +26,6 @@ namespace GridViewControl
 
             if (!Page.IsPostBack)
             {
-                dtBulkMail = new DataTable();
                 dtBulkMail = CreateDataTable();
                 // Stored in session before GetData runs, because GetData adds rows to the session
                 // table rather than to the field.
@@ -161,7 +160,7 @@ namespace GridViewControl
                     if (chk.Checked)
                     {
                         // Each checked email is followed by a comma, for example "a@x,b@x,".
-                        strIds +=  ((Label)gvr.FindControl("lblEmail")).Text.ToString()+ ",";
+                        strIds +=  ((Label)gvr.FindControl("lblEmail")).Text+ ",";
                     }
                 }
                 // Any non-empty result is at least two characters long, so one checked row with a
