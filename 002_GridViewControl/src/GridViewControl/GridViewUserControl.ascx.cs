@@ -41,7 +41,7 @@ namespace GridViewControl
             }
         }
         
-        #region Method2 : To fetch items from Sharepoint data list using SPQuery
+        #region To fetch items from Sharepoint data list using SPQuery
 
         /// <summary>
         /// Four string columns whose names must match the keys used in AddDataToTable, the sort
